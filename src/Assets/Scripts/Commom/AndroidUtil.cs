@@ -141,6 +141,7 @@ namespace Assets.Scripts.Commom
                     if (isshow == 0)
                     {
                         count++;
+                        PlayerPrefs.SetInt("showRateCount", count);
                         if (count > 5)
                         {
                             PlayerPrefs.SetInt("isShow", ++isshow);
