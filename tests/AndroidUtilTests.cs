@@ -114,6 +114,9 @@ public class AndroidUtilTests
         Assert.True(util.ShowRate(comment)); // reqCount 4: > 3 and 4 % 3 == 1
         Assert.True(panel.activeSelf);
         Assert.True(mask.activeSelf);
+        no.onClick.Invoke();
+        PlayerPrefs.SetInt("rate_reqcount", 7);
+        Assert.True(util.ShowRate(comment)); // a second prompt: one click still acts once
 
         yes.onClick.Invoke();
         Assert.Contains("callAndroid actionCode:1201", output.ToString());
@@ -121,7 +124,7 @@ public class AndroidUtilTests
         Assert.False(panel.activeSelf);
         Assert.False(mask.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("isShow", 0));
-        PlayerPrefs.SetInt("rate_reqcount", 7);
+        PlayerPrefs.SetInt("rate_reqcount", 10);
         Assert.False(util.ShowRate(comment));
         Assert.False(panel.activeSelf);
     }
@@ -190,16 +193,16 @@ public class AndroidUtilTests
         Assert.True(root.activeSelf);
         Assert.True(innerMask.activeSelf);
         Assert.True(Android("com.util.JniUtil.util.showResultAd(False, 0)"));
-        innerYes.onClick.Invoke();
+        innerNo.onClick.Invoke();
+        Assert.False(root.activeSelf);
+
+        util.showResultAdDirectly(root.transform, true, 120);
+        Assert.True(Android("com.util.JniUtil.util.showResultAd(True, 120)"));
+        innerYes.onClick.Invoke(); // shown twice, one click still acts once
         Assert.True(Android("com.util.JniUtil.util.jniCall(1201)"));
         Assert.Equal(new[] { AdType.Active_showRate }, events);
         Assert.False(root.activeSelf);
         Assert.False(innerMask.activeSelf);
-
-        util.showResultAdDirectly(root.transform, true, 120);
-        Assert.True(Android("com.util.JniUtil.util.showResultAd(True, 120)"));
-        innerNo.onClick.Invoke();
-        Assert.False(root.activeSelf);
     }
 
     [Fact]

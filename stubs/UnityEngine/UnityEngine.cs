@@ -190,6 +190,11 @@ namespace UnityEngine.UI
                 listeners += call;
             }
 
+            public void RemoveAllListeners()
+            {
+                listeners = null;
+            }
+
             // A click.
             public void Invoke()
             {

@@ -152,6 +152,7 @@ namespace Assets.Scripts.Commom
                             flag = true;
                             comment.gameObject.SetActive(true);
                             comment.Find("Mask").gameObject.SetActive(true);
+                            comment.Find("Comment/Yes").GetComponent<Button>().onClick.RemoveAllListeners();
                             comment.Find("Comment/Yes").GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 Debug.Log("用户给了好评");
@@ -162,6 +163,7 @@ namespace Assets.Scripts.Commom
                                 PlayerPrefs.SetInt("isShow", ++isshow);
                             });
 
+                            comment.Find("Comment/No").GetComponent<Button>().onClick.RemoveAllListeners();
                             comment.Find("Comment/No").GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 Debug.Log("用户取消了好评广告");
@@ -228,6 +230,7 @@ namespace Assets.Scripts.Commom
         {
             comment.gameObject.SetActive(true);
             comment.Find("Comment/Mask").gameObject.SetActive(true);
+            comment.Find("Comment/Comment/Yes").GetComponent<Button>().onClick.RemoveAllListeners();
             comment.Find("Comment/Comment/Yes").GetComponent<Button>().onClick.AddListener(() =>
             {
                 Debug.Log("用户给了好评");
@@ -237,6 +240,7 @@ namespace Assets.Scripts.Commom
                 comment.Find("Comment/Mask").gameObject.SetActive(false);
             });
 
+            comment.Find("Comment/Comment/No").GetComponent<Button>().onClick.RemoveAllListeners();
             comment.Find("Comment/Comment/No").GetComponent<Button>().onClick.AddListener(() =>
             {
                 Debug.Log("用户取消了好评广告");
