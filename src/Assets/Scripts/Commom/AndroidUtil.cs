@@ -133,8 +133,8 @@ namespace Assets.Scripts.Commom
              Debug.Log("广告》》getBoolValue" + getBoolValue("isShowRate",true));
             if (getBoolValue("isShowRate", true))
             {
-                int index = getIntValue("rate_index", 3);
-                int interval = getIntValue("rate_interval", 3);
+                int index = getIntValue("rate_index", rate_index);
+                int interval = getIntValue("rate_interval", rate_interval);
                 if (reqCount > index && reqCount % interval == interval - 2)
                 {
                     Debug.Log("广告页面是否显示：" + isshow);
